@@ -12,7 +12,6 @@ using System.Runtime.InteropServices;
 
 using System.Windows;
 using System.Windows.Controls;
-using NovelDBAccess;
 using NovelLoginUserInfoHelper;
 
 namespace NovelUserLogin
