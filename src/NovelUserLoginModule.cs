@@ -274,8 +274,8 @@ namespace NovelUserLogin
                 }
 
                 EventHandleHelper.Instance().SetEvent(requestID);
+                errorMsg = loginResult.ErrorInfo;
             }
-            errorMsg = loginResult.ErrorInfo;
 
         }
 
