@@ -197,12 +197,12 @@ namespace NovelUserLogin
                 return false;
             }
 
-            NovelRightsMgrServer.msgRightsMgrServer_Logout_Command loginMsg = new NovelRightsMgrServer.msgRightsMgrServer_Logout_Command();
+            NovelRightsMgrServer.msgRightsMgrServer_Logout_Command logoutMsg = new NovelRightsMgrServer.msgRightsMgrServer_Logout_Command();
 
-            loginMsg.UserName = user;
-            loginMsg.UserToken = userToken;
-            loginMsg.RequestID = requestID;
-            int retSend = this.BusNode.BroadcastMessage("RightsMgrServer_Logout_Command", BusNode.BusNodeName, loginMsg.ToByteArray());
+            logoutMsg.UserName = user;
+            logoutMsg.UserToken = userToken;
+            logoutMsg.RequestID = requestID;
+            int retSend = this.BusNode.BroadcastMessage("RightsMgrServer_Logout_Command", BusNode.BusNodeName, logoutMsg.ToByteArray());
             if (retSend == 0)
             {
                 EventHandleHelper.Instance().WaitSingleEvents(userToken, 5000, true);
@@ -231,12 +231,12 @@ namespace NovelUserLogin
                 return false;
             }
 
-            NovelRightsMgrServer.msgRightsMgrServer_Logout_Command loginMsg = new NovelRightsMgrServer.msgRightsMgrServer_Logout_Command();
+            NovelRightsMgrServer.msgRightsMgrServer_Logout_Command logoutMsg = new NovelRightsMgrServer.msgRightsMgrServer_Logout_Command();
 
-            loginMsg.UserName = user;
-            loginMsg.UserToken = userToken;
-            loginMsg.RequestID = requestID;
-            int retSend = this.BusNode.BroadcastMessage("RightsMgrServer_Logout_Command", BusNode.BusNodeName, loginMsg.ToByteArray());
+            logoutMsg.UserName = user;
+            logoutMsg.UserToken = userToken;
+            logoutMsg.RequestID = requestID;
+            int retSend = this.BusNode.BroadcastMessage("RightsMgrServer_Logout_Command", BusNode.BusNodeName, logoutMsg.ToByteArray());
             if (retSend == 0)
             {
                 EventHandleHelper.Instance().WaitSingleEvents(userToken, 5000, true);
