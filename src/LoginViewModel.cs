@@ -50,7 +50,7 @@ namespace NovelUserLogin
             {
                 ErrorMessage = "";
                 IsLocked = false;
-                module.loginWindows.Hide();
+                module.loginWindow.Hide();
                 Application.Current.MainWindow.Show();
             }
             else
@@ -67,7 +67,7 @@ namespace NovelUserLogin
             {
                 IsLocked = true;
                 Application.Current.MainWindow.Hide();
-                NovelUserLoginModule.GetInstance().loginWindows.Show();
+                NovelUserLoginModule.GetInstance().loginWindow.Show();
             }));
         }
 

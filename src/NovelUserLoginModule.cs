@@ -22,7 +22,7 @@ namespace NovelUserLogin
         private LoginViewModel _loginViewModel = new LoginViewModel();
         private string UserName = "";
 
-        internal Window loginWindows;
+        internal Window loginWindow;
         public LoginViewModel LoginViewModel => _loginViewModel;
 
         private string publicKey;
@@ -146,7 +146,7 @@ namespace NovelUserLogin
             newWindow.WindowState = WindowState.Maximized;
             newWindow.WindowStyle = WindowStyle.None;
             Application.Current.MainWindow.Hide();
-            loginWindows = newWindow;
+            loginWindow = newWindow;
             newWindow.Show();
 
             return true;
